@@ -9,6 +9,8 @@ using LabFusion.RPC;
 using MelonLoader;
 using UnityEngine;
 
+[assembly: MelonInfo(typeof(QuickItem.QuickItemMod), "QuickItem", "1.0.0", null)]
+
 namespace QuickItem
 {
     /// <summary>
