@@ -47,7 +47,7 @@ namespace BoneLib.BoneMenu
 
     public class Page : Element
     {
-        public static Page Root { get; } = new Page { ElementName = "Root" };
+        public static Page Root { get; } = new Page();
 
         public List<Element> Elements { get; } = new List<Element>();
 

@@ -75,7 +75,7 @@ namespace MelonLoader
                 table.PutValue(identifier, value());
             TomlDocument document = MelonPreferences.ReadFile();
             document.Entries[_identifier] = table;
-            Directory.CreateDirectory("UserData");
+            Directory.CreateDirectory(Path.GetDirectoryName(MelonPreferences.FilePath));
             File.WriteAllText(MelonPreferences.FilePath, document.SerializedValue);
         }
     }
