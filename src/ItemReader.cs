@@ -30,7 +30,7 @@ namespace QuickItem
             if (crate == null)
                 return null;
 
-            return ((Scannable)crate).Barcode.ID;
+            return crate.Barcode.ID;
         }
     }
 }
