@@ -29,7 +29,7 @@ namespace QuickItem
             Instance = this;
             // Loads persisted state before the menu is built, so the "Saved:" label and the
             // hold-duration slider start from the stored values.
-            QuickItem.SavedItem.Load();
+            SavedItem.Load();
 
             // Matches the melon by its exact name; FusionLoaded stays false unless a melon named
             // "LabFusion" is registered, and spawning then always goes local.
@@ -50,9 +50,9 @@ namespace QuickItem
             LoggerInstance.Msg("QuickItem loaded!");
         }
 
-        private static void OnLevelLoaded(BoneLib.LevelInfo _)
+        private static void OnLevelLoaded(LevelInfo _)
         {
-            QuickItem.SpawnTrigger.Reset();
+            SpawnTrigger.Reset();
         }
 
         private static void SetupMenu()
@@ -62,7 +62,7 @@ namespace QuickItem
             // The label element is kept so RefreshLabel can rewrite its text after a save or
             // clear; clicking it also refreshes it.
             _savedItemLabel = page.CreateFunction(
-                "Saved: " + QuickItem.SavedItem.GetDisplayName(),
+                "Saved: " + SavedItem.GetDisplayName(),
                 Color.white,
                 RefreshLabel
             );
@@ -72,15 +72,15 @@ namespace QuickItem
             // Slider starts at the stored hold duration and moves in 0.5 s steps between 0.5 and
             // 10 s; each change is written to preferences at once.
             page.CreateFloat("Hold Duration (s)", Color.yellow,
-                QuickItem.SavedItem.HoldDuration, 0.5f, 0.5f, 10f,
-                (float seconds) => QuickItem.SavedItem.SetHoldDuration(seconds));
+                SavedItem.HoldDuration, 0.5f, 0.5f, 10f,
+                (float seconds) => SavedItem.SetHoldDuration(seconds));
         }
 
         private static void RefreshLabel()
         {
             // Guards calls made before SetupMenu has created the label.
             if (_savedItemLabel != null)
-                _savedItemLabel.ElementName = "Saved: " + QuickItem.SavedItem.GetDisplayName();
+                _savedItemLabel.ElementName = "Saved: " + SavedItem.GetDisplayName();
         }
 
         private static void SaveHeldItem()
@@ -103,12 +103,12 @@ namespace QuickItem
 
             // Persists first so the label and the notification both show the new item's display
             // name.
-            QuickItem.SavedItem.Set(barcode);
+            SavedItem.Set(barcode);
             RefreshLabel();
             Notifier.Send(new Notification
             {
                 Title = new NotificationText { Text = "QuickItem" },
-                Message = new NotificationText { Text = "Saved: " + QuickItem.SavedItem.GetDisplayName() },
+                Message = new NotificationText { Text = "Saved: " + SavedItem.GetDisplayName() },
                 Type = NotificationType.Success,
                 ShowTitleOnPopup = true,
                 PopupLength = 2.5f
@@ -117,7 +117,7 @@ namespace QuickItem
 
         private static void ClearSavedItem()
         {
-            QuickItem.SavedItem.Clear();
+            SavedItem.Clear();
             RefreshLabel();
             Notifier.Send(new Notification
             {
@@ -135,7 +135,7 @@ namespace QuickItem
         /// </summary>
         public override void OnUpdate()
         {
-            QuickItem.SpawnTrigger.OnUpdate();
+            SpawnTrigger.OnUpdate();
         }
     }
 }
