@@ -1,11 +1,6 @@
-using System;
 using BoneLib;
 using BoneLib.BoneMenu;
 using BoneLib.Notifications;
-using LabFusion.Entities;
-using LabFusion.Marrow.Pool;
-using LabFusion.Network;
-using LabFusion.RPC;
 using MelonLoader;
 using UnityEngine;
 

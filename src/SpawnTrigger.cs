@@ -3,7 +3,6 @@ using LabFusion.Entities;
 using LabFusion.Marrow.Pool;
 using LabFusion.Network;
 using LabFusion.RPC;
-using Il2CppSLZ.Marrow.Data;
 using Il2CppSLZ.Marrow.Warehouse;
 using UnityEngine;
 
